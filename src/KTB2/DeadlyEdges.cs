@@ -56,9 +56,11 @@ namespace Game.KTB2 {
 
         /// <summary>
         /// ScreenToWorldPoint gives world positions, but collider points are local to this
-        /// transform. The points are taken from the camera at call time.
+        /// transform. The points are taken from the camera, and the padding from GameManager, at
+        /// call time.
         /// </summary>
         public void DrawEdges () {
+            paddings = gameScript.edgePaddings;
             topEdge.enabled = true;
             bottomEdge.enabled = true;
 
@@ -83,7 +85,7 @@ namespace Game.KTB2 {
         }
 
         private void Update () {
-            // This value is used only by the next DrawEdges call. Until the first Update it is 30.
+            // DrawEdges reads the padding itself, so this copy changes nothing that is drawn.
             paddings = gameScript.edgePaddings;
         }
     }

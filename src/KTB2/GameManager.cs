@@ -262,10 +262,9 @@ namespace Game.KTB2 {
                 speed = movingSpeed >= maxSpeed ? maxSpeed : movingSpeed;
                 pos.y += speed;
                 parent.transform.position = pos;
-                // Example: y 30 above savedPos with multiplier 1.5 gives 20. Convert.ToInt16
-                // rounds to nearest, ties to even, and throws OverflowException past 32767, which
-                // is about 49,150 units at 1.5.
-                points = Convert.ToInt16 ((pos.y - savedPos) / pointsMultiplier);
+                // Example: y 30 above savedPos with multiplier 1.5 gives 20. Convert.ToInt32
+                // rounds to nearest, ties to even.
+                points = Convert.ToInt32 ((pos.y - savedPos) / pointsMultiplier);
             }
         }
 

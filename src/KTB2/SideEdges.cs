@@ -11,8 +11,8 @@ namespace Game.KTB2 {
         private Camera mainCamera;
         private GameManager gameScript;
         /// <summary>
-        /// This is set only in Update, so a DrawEdges call before the first Update, such as the one
-        /// from GameManager.Start, uses 0.
+        /// DrawEdges sets this from GameManager before it draws, so the call from GameManager.Start
+        /// uses the configured padding too.
         /// </summary>
         private float paddings;
         private EdgeCollider2D leftEdge;
@@ -39,6 +39,7 @@ namespace Game.KTB2 {
         }
 
         public void DrawEdges () {
+            paddings = gameScript.edgePaddings;
             leftEdge.enabled = true;
             rightEdge.enabled = true;
             leftEdge.sharedMaterial = physicsMaterial;
@@ -68,7 +69,7 @@ namespace Game.KTB2 {
         }
 
         private void Update () {
-            // This is read every frame, but it takes effect only when DrawEdges runs again.
+            // DrawEdges reads the padding itself, so this copy changes nothing that is drawn.
             paddings = gameScript.edgePaddings;
         }
     }
