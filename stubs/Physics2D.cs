@@ -62,12 +62,13 @@ namespace UnityEngine {
 
         internal static void Step (float dt) {
             HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)> ();
+            IEnumerable<EdgeCollider2D> edges = Colliders<EdgeCollider2D> ();
             foreach (CircleCollider2D circle in Colliders<CircleCollider2D> ()) {
                 Rigidbody2D body = circle.GetComponent<Rigidbody2D> ();
                 if (body == null || body.isKinematic || !body.awake) continue;
                 body.velocity += gravity * dt;
                 Vector2 centre = (Vector2) circle.transform.position + body.velocity * dt;
-                foreach (EdgeCollider2D edge in Colliders<EdgeCollider2D> ()) {
+                foreach (EdgeCollider2D edge in edges) {
                     Vector2 origin = edge.transform.position;
                     for (int i = 1; i < edge.points.Length; i++) {
                         Vector2 a = origin + edge.points[i - 1];

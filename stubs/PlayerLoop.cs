@@ -111,7 +111,7 @@ namespace UnityEngine {
             Input.buttonDown = Input.buttonUp = false;
         }
 
-        private static MonoBehaviour[] Live () => behaviours.Where (b => b && b.enabled).ToArray ();
+        private static MonoBehaviour[] Live () => behaviours.Where (b => b.enabled).ToArray ();
 
         private static bool Done (object wait) => wait switch {
             WaitForSeconds w => Time.time >= w.end,
