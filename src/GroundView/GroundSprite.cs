@@ -37,10 +37,10 @@ namespace Game.GroundView {
             var sceneScale = sprite.transform.localScale;
 
             if (fitToScreenWidth != 0)
-                sceneScale.x = (float) (worldScreenWidth / width / fitToScreenWidth);
+                sceneScale.x = worldScreenWidth / width / fitToScreenWidth;
 
             if (fitToScreenHeight != 0)
-                sceneScale.y = (float) (worldScreenHeight / height / fitToScreenHeight);
+                sceneScale.y = worldScreenHeight / height / fitToScreenHeight;
 
             sprite.transform.localScale = sceneScale;
         }
